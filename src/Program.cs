@@ -1,8 +1,8 @@
 using System;
 using System.Windows.Forms;
 using System.Threading;
-using Gigaset.Diagnostics;
-using Gigaset.Threading;
+using Melvinor.Diagnostics;
+using Melvinor.Threading;
 
 namespace FWUUI
 {

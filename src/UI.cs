@@ -1,7 +1,7 @@
 using System;
 using System.Reflection;
 using System.Drawing;
-using Gigaset.Diagnostics;
+using Melvinor.Diagnostics;
 
 namespace FWUUI
 {

@@ -2,10 +2,9 @@ using System;
 using System.Collections;
 using System.Windows.Forms;
 using System.Drawing.Imaging;
-using Gigaset;
-using Gigaset.IO;
-using Gigaset.Protocols;
-using Gigaset.Threading;
+using Melvinor;
+using Melvinor.IO;
+using Melvinor.Threading;
 
 namespace FWUUI
 {

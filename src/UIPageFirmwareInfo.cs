@@ -2,11 +2,11 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 
-using Gigaset.Devices;
-using Gigaset.IO;
+using Melvinor.Devices;
+using Melvinor.IO;
 
 using System.IO;
-using Gigaset.Utils;
+using Melvinor.Utils;
 
 using System.IO.Compression;
 using System.Threading;

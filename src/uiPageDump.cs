@@ -8,7 +8,6 @@ using System.IO;
 using Melvinor.Protocols.AT.ResponseParser;
 using Melvinor.Threading;
 using Melvinor.Devices;
-using Melvinor.Text.ControlCodes;
 using Melvinor.Text;
 using System.Xml;
 

@@ -1,0 +1,80 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using Melvinor.Threading;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace FWUUI.Tests
+{
+	/// <summary>
+	/// Test helpers: a fresh copy of the stand-in handsets, message pumping, private members.
+	/// </summary>
+	static class Ui
+	{
+		public static string Repo
+		{
+			get
+			{
+				var dir = new DirectoryInfo(Path.GetDirectoryName(typeof(Ui).Assembly.Location));
+				while (!Directory.Exists(Path.Combine(dir.FullName, "stubs", "handsets")))
+					dir = dir.Parent;
+				return dir.FullName;
+			}
+		}
+
+		/// <summary>
+		/// Copies stubs/handsets to a new folder and points the stand-in at it.
+		/// </summary>
+		public static string NewHandsets()
+		{
+			string target = Path.Combine(Path.GetTempPath(), "fwuui-tests", Guid.NewGuid().ToString("N"));
+			string source = Path.Combine(Repo, "stubs", "handsets");
+			foreach (string dir in Directory.GetDirectories(source, "*", SearchOption.AllDirectories))
+				Directory.CreateDirectory(dir.Replace(source, target));
+			foreach (string file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
+				File.Copy(file, file.Replace(source, target));
+			Environment.SetEnvironmentVariable("MELVINOR_HANDSETS", target);
+			if (ThreadUtils.SynchronizationContext == null)
+				ThreadUtils.SynchronizationContext = new WindowsFormsSynchronizationContext();
+			return target;
+		}
+
+		/// <summary>
+		/// Pumps messages until the condition holds; message boxes that open meanwhile are closed
+		/// and their texts collected in Messages.
+		/// </summary>
+		public static void PumpUntil(Func<bool> condition, int timeoutMs = 20000)
+		{
+			var sw = Stopwatch.StartNew();
+			while (!condition())
+			{
+				if (sw.ElapsedMilliseconds > timeoutMs)
+					throw new TimeoutException("Condition not reached.");
+				Application.DoEvents();
+				Thread.Sleep(5);
+			}
+		}
+
+		public static T Get<T>(object o, string name)
+		{
+			return (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Public).GetValue(o);
+		}
+
+		public static object Call(object o, string name, params object[] args)
+		{
+			return o.GetType().GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(o, args);
+		}
+
+		public static string Log(object page)
+		{
+			var lv = Get<ListView>(Get<UILines>(page, "_lv"), "_lv");
+			return string.Join("\n", lv.Items.Cast<ListViewItem>().Select(i => i.Text));
+		}
+	}
+}

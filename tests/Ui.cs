@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -46,19 +47,67 @@ namespace FWUUI.Tests
 		}
 
 		/// <summary>
-		/// Pumps messages until the condition holds; message boxes that open meanwhile are closed
-		/// and their texts collected in Messages.
+		/// The texts of the message boxes that PumpUntil closed.
+		/// </summary>
+		public static readonly List<string> Messages = new List<string>();
+
+		/// <summary>
+		/// Pumps messages until the condition holds; message boxes that open meanwhile are closed.
 		/// </summary>
 		public static void PumpUntil(Func<bool> condition, int timeoutMs = 20000)
 		{
-			var sw = Stopwatch.StartNew();
-			while (!condition())
+			var closer = new System.Windows.Forms.Timer { Interval = 50 };
+			closer.Tick += delegate
 			{
-				if (sw.ElapsedMilliseconds > timeoutMs)
-					throw new TimeoutException("Condition not reached.");
-				Application.DoEvents();
-				Thread.Sleep(5);
+				foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList())
+				{
+					Messages.Add(string.Join(" ", f.Controls.Cast<Control>().Select(c => c.Text)) + " " + GetText(f));
+					f.Close();
+				}
+			};
+			closer.Start();
+			try
+			{
+				var sw = Stopwatch.StartNew();
+				while (!condition())
+				{
+					if (sw.ElapsedMilliseconds > timeoutMs)
+						throw new TimeoutException("Condition not reached.");
+					Application.DoEvents();
+					Thread.Sleep(5);
+				}
 			}
+			finally
+			{
+				closer.Dispose();
+			}
+		}
+
+		static string GetText(Form f)
+		{
+			var field = f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
+			return field == null ? "" : (string)field.GetValue(f);
+		}
+
+		/// <summary>
+		/// Shows the page in a form, as the main window does.
+		/// </summary>
+		public static T Show<T>(T page) where T : Control
+		{
+			var form = new Form { Size = new System.Drawing.Size(700, 500) };
+			form.Controls.Add(page);
+			form.Show();
+			return page;
+		}
+
+		public static string Setting(string handsets, string port, string key, string value = null)
+		{
+			string ini = Path.Combine(handsets, port, "port.ini");
+			var lines = File.ReadAllLines(ini).ToList();
+			int i = lines.FindIndex(l => l.StartsWith(key + "="));
+			if (value != null)
+				File.WriteAllLines(ini, lines.Select((l, n) => n == i ? key + "=" + value : l));
+			return lines[i].Substring(key.Length + 1);
 		}
 
 		public static T Get<T>(object o, string name)

@@ -235,6 +235,7 @@ namespace FWUUI {
                             }
                         case DeviceUpdater.UpdateStatus.Failed: {
                                 pError.Print(" => {0}", ecode);
+                                result = FWUR.Failed;
                                 break;
                             }
                     }

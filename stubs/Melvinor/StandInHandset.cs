@@ -300,7 +300,7 @@ namespace Melvinor.IO
 		///   4                     check and store the upload; statuses follow unsolicited
 		///   5,parts               start a download of parts (S settings, L lists):
 		///                         "^HSIMGD: length,packets,crc"
-		///   6                     next packet: "^HSIMGD: index,crc,hex"
+		///   6[,index]             a packet (the next one): "^HSIMGD: index,crc,hex"
 		/// </summary>
 		private string[] ImageTransfer(string[] args)
 		{
@@ -359,11 +359,12 @@ namespace Melvinor.IO
 					return new[] { string.Format("^HSIMGD: {0},{1},{2:X8}", _download.Length,
 						(_download.Length + IMAGE_PACKET_SIZE - 1) / IMAGE_PACKET_SIZE, ByteTools.Crc32(_download)) };
 				case 6:
-					int offset = _downloadNext * IMAGE_PACKET_SIZE;
-					if (_download == null || offset >= _download.Length)
+					int index = args.Length > 1 ? int.Parse(args[1]) : _downloadNext;
+					_downloadNext = index + 1;
+					if (_download == null || index * IMAGE_PACKET_SIZE >= _download.Length)
 						return null;
-					byte[] next = _download.Skip(offset).Take(IMAGE_PACKET_SIZE).ToArray();
-					return new[] { string.Format("^HSIMGD: {0},{1:X8},{2}", _downloadNext++, ByteTools.Crc32(next), ByteTools.ToHexStringNoPrefix(next)) };
+					byte[] next = _download.Skip(index * IMAGE_PACKET_SIZE).Take(IMAGE_PACKET_SIZE).ToArray();
+					return new[] { string.Format("^HSIMGD: {0},{1:X8},{2}", index, ByteTools.Crc32(next), ByteTools.ToHexStringNoPrefix(next)) };
 				default:
 					return null;
 			}

@@ -45,10 +45,6 @@ namespace Melvinor.Protocols.AT.Struct
 			};
 		}
 
-		public override string ToString()
-		{
-			return Interface + " @ " + State;
-		}
 	}
 }
 

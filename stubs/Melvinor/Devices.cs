@@ -64,15 +64,20 @@ namespace Melvinor.Devices
 			_provider = provider;
 		}
 
+		private void Connect()
+		{
+			if (_link == null)
+			{
+				_link = _provider.Open();
+				_at = new AT(_link);
+			}
+		}
+
 		public AT AT
 		{
 			get
 			{
-				if (_link == null)
-				{
-					_link = _provider.Open();
-					_at = new AT(_link);
-				}
+				Connect();
 				return _at;
 			}
 		}
@@ -84,7 +89,7 @@ namespace Melvinor.Devices
 
 		public void Invoke(DeviceCommandObex command)
 		{
-			var at = AT;
+			Connect();
 			_link.Write(command.Request.Encode());
 			byte[] head = _link.Read(3);
 			byte[] rest = _link.Read(((head[1] << 8) | head[2]) - 3);

@@ -103,9 +103,9 @@ namespace Melvinor.IO
 					}
 					else
 					{
-						if (_in.Count < 3 || _in.Count < ((_in[1] << 8) | _in[2]))
+						int length = _in.Count < 3 ? int.MaxValue : (_in[1] << 8) | _in[2];
+						if (_in.Count < length)
 							return;
-						int length = (_in[1] << 8) | _in[2];
 						byte[] packet = _in.GetRange(0, length).ToArray();
 						_in.RemoveRange(0, length);
 						Response response;

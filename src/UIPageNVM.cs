@@ -154,8 +154,8 @@ namespace FWUUI
                     var vNdtiRoot = "/Nvm Data/";
                     var vDirectoryName = vFwAndVersion.Split('.')[0];
                     // Worked example: a version string "0123.45" splits to "0123", and trimming
-                    // zeros from both ends gives "123", so the path is "/Nvm Data/123.eep".
-                    var vNdtiFn = vNdtiRoot + vDirectoryName.Trim('0') + ".eep";
+                    // the leading zero gives "123", so the path is "/Nvm Data/123.eep".
+                    var vNdtiFn = vNdtiRoot + vDirectoryName.TrimStart('0') + ".eep";
                     pInfo.Print( "NVM Data path: {0}", vNdtiFn);
 
                     pInfo.Print( ".safeDelete previous nvm file");
@@ -213,7 +213,7 @@ namespace FWUUI
                     var vDirectoryName = vFwAndVersion.Split('.')[0];
                     // The path is derived the same way as in RunPush, so a backup and a restore
                     // for the same firmware use the same handset file.
-                    var vNdtiFn = vNdtiRoot + vDirectoryName.Trim('0') + ".eep";
+                    var vNdtiFn = vNdtiRoot + vDirectoryName.TrimStart('0') + ".eep";
                     pInfo.Print( "NVM Data path: {0}", vNdtiFn);
 
                     pInfo.Print( ".safeDelete previous nvm file");

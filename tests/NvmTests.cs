@@ -44,6 +44,9 @@ namespace FWUUI.Tests
 			Assert.Contains(".send: 12 bytes\n.nvmReqApply...\n.closing...\n'put-nvm' finished!", log);
 			Assert.Equal("restored NVM", File.ReadAllText(nvm));
 			Assert.True(Ui.Get<Button>(page, "_btnPush").Enabled);
+
+			Ui.Setting(handsets, "COM3", "firmware", "0120.45");
+			Assert.Contains("FW: 0120.45\nNVM Data path: /Nvm Data/120.eep\n", Run(page, "RunPush", saved, "COM3"));
 		}
 
 		[Fact]

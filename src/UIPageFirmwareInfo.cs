@@ -64,10 +64,10 @@ namespace FWUUI
                 return;
             }
 
-            Stream ss = new GZipStream( new FileStream( fn, FileMode.Open, FileAccess.Read ), CompressionMode.Decompress );
 		    byte[] buff = new byte[ 1024 ];
 
             MemoryStream ms = new MemoryStream();
+            using ( Stream ss = new GZipStream( new FileStream( fn, FileMode.Open, FileAccess.Read ), CompressionMode.Decompress ) )
 		    while ( true )
 		    {
                 int rb = ss.Read( buff, 0, buff.Length );
@@ -192,7 +192,7 @@ namespace FWUUI
 
                     byte[] buff = br.ReadBytes( 1024 );
 
-                    bool matched = cachedData != null && cachedData.Length >= buff.Length;
+                    bool matched = cachedData != null && cachedData.Length == len && cachedData.Length >= buff.Length;
                     if ( matched )
                     {
                         for ( int i = 0; i < buff.Length; i++ )

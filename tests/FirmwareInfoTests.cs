@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.IO.Compression;
+using System.Linq;
 using System.Net;
 using System.Threading;
 using System.Windows.Forms;
@@ -105,6 +106,10 @@ namespace FWUUI.Tests
 
 				Ui.Call(page, "btn_Autoload", page, EventArgs.Empty);
 				Assert.Contains("Found in cache, no live download performed!", Ui.Log(page));
+
+				File.WriteAllBytes(page.FirmwarePath, sample.Take(2000).ToArray());
+				Ui.Call(page, "btn_Autoload", page, EventArgs.Empty);
+				Assert.Equal(sample, File.ReadAllBytes(page.FirmwarePath));
 
 				Ui.Get<ComboBox>(portPage, "_cbPort").Text = "COM4";
 				Ui.Call(page, "btn_Autoload", page, EventArgs.Empty);

@@ -249,8 +249,9 @@ namespace FWUUI {
                     _map.Notify(pbStart, pbEnd);
                     sent += e.Size;
                     // 100L keeps the product in long. With sent 5000 and total 20000 this gives
-                    // 25. A total of zero or less shows 0 instead of dividing by zero.
-                    int cur = (int)((total > 0) ? (100L * sent / total) : 0);
+                    // 25. A total of zero or less shows 0 instead of dividing by zero, and a count
+                    // past the total shows 100.
+                    int cur = (int)Math.Min((total > 0) ? (100L * sent / total) : 0, 100);
                     // lastPercent is never updated, so this test passes on every block and the bar
                     // is set once per block.
                     if(cur != lastPercent) {

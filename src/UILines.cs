@@ -183,7 +183,7 @@ namespace FWUUI
       // CF_HTML header. Each "<<<<<<<n" placeholder is exactly eight characters, the width
       // To8DigitString produces, so replacing them does not move any offset already measured.
       string sHeader = "Format:HTML Format\r\nVersion:1.0\r\nStartHTML:<<<<<<<1\r\nEndHTML:<<<<<<<2"
-         + "\r\nStartFragment:<<<<<<<3\r\nEndFragment:<<<<<<<4\r\nStartSelection:<<<<<<<3\r\nEndSelection:<<<<<<<3\r\n";
+         + "\r\nStartFragment:<<<<<<<3\r\nEndFragment:<<<<<<<4\r\nStartSelection:<<<<<<<3\r\nEndSelection:<<<<<<<4\r\n";
 
       string pre =
         "<!DOCTYPE HTML PUBLIC \"-//W3C//DTD HTML 4.0 Transitional//EN\">"
@@ -194,18 +194,16 @@ namespace FWUUI
 
       str.Append(sHeader);
 
-      // Offsets are StringBuilder character counts; they match the byte offsets the HTML format
-      // expects only while all text is single-byte.
-      int posPre = str.Length;
+      // Offsets are UTF-8 byte counts, as the HTML format expects.
+      int posPre = Encoding.UTF8.GetByteCount(str.ToString());
       str.Append(pre);
-      int posStart = str.Length;
+      int posStart = Encoding.UTF8.GetByteCount(str.ToString());
 
       foreach (ListViewItem lvi in _lv.Items)
       {
         // Font size is formatted with en-US culture so a decimal comma never appears in the CSS.
-        // Colour drops the alpha byte: 0xFF336699 gives "336699". Item text is inserted as is,
-        // without HTML escaping.
-        string htmlLine = string.Format("<span style='font-family:{1}; font-size:{2}pt; font-weight:{3}; color:#{4};'>{0}</span><br />", lvi.Text, lvi.Font.Name,
+        // Colour drops the alpha byte: 0xFF336699 gives "336699". Item text is HTML-escaped.
+        string htmlLine = string.Format("<span style='font-family:{1}; font-size:{2}pt; font-weight:{3}; color:#{4};'>{0}</span><br />", System.Net.WebUtility.HtmlEncode(lvi.Text), lvi.Font.Name,
                           lvi.Font.SizeInPoints.ToString(new System.Globalization.CultureInfo("en-us")),
                           lvi.Font.Bold ? "bold" : "regular",
                           ((lvi.ForeColor.ToArgb() & 0x00FFFFFF).ToString("X6")));
@@ -215,9 +213,9 @@ namespace FWUUI
 
       str.Append("<br />");
 
-      int posEnd = str.Length;
+      int posEnd = Encoding.UTF8.GetByteCount(str.ToString());
       str.Append(post);
-      int posFile = str.Length;
+      int posFile = Encoding.UTF8.GetByteCount(str.ToString());
 
       str.Replace("<<<<<<<1", To8DigitString(posPre));
       str.Replace("<<<<<<<2", To8DigitString(posFile));
@@ -254,6 +252,7 @@ namespace FWUUI
       {
         case 'c':
         case 'C':
+        case '\x03':
           {
             if (Control.ModifierKeys == Keys.Control)
             {

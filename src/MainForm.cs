@@ -289,14 +289,18 @@ namespace FWUUI
       Bitmap b = new Bitmap(FWUUI.Properties.Resources.Img_About);
 
       using (Graphics g = Graphics.FromImage(b))
+      using (Pen pen = new Pen(Color.FromArgb(240, 240, 240)))
+      using (Brush brush = pen.Brush)
       {
 
        string ver = "ver " + Assembly.GetEntryAssembly().GetName().Version.ToString();
 
-       g.DrawString(ver, Font, new Pen(Color.FromArgb(240, 240, 240)).Brush, 180, 350);
+       g.DrawString(ver, Font, brush, 180, 350);
       }
       about.Bitmap = b;
       about.ShowDialog();
+      about.Dispose();
+      b.Dispose();
     }
 
     protected override void OnDeviceArrival(string port)

@@ -31,7 +31,7 @@ namespace FWUUI
             this.components = new System.ComponentModel.Container();
             this.label1 = new System.Windows.Forms.Label();
             this._path = new System.Windows.Forms.TextBox();
-            this.btn = new System.Windows.Forms.Button();
+            this.btnOpen = new System.Windows.Forms.Button();
             this._lv = new UILines();
             this.label2 = new System.Windows.Forms.Label();
             this.btnUpdateInfo = new System.Windows.Forms.Button();
@@ -60,17 +60,17 @@ namespace FWUUI
             this._path.Size = new System.Drawing.Size( 517, 20 );
             this._path.TabIndex = 8;
             // 
-            // btn
+            // btnOpen
             // 
-            this.btn.Anchor = ( ( System.Windows.Forms.AnchorStyles )( ( System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right ) ) );
-            this.btn.Location = new System.Drawing.Point( 529, 16 );
-            this.btn.Name = "btn";
-            this.btn.Size = new System.Drawing.Size( 25, 23 );
-            this.btn.TabIndex = 9;
-            this.btn.Text = "...";
-            this.toolTip1.SetToolTip( this.btn, "Load from file..." );
-            this.btn.UseVisualStyleBackColor = true;
-            this.btn.Click += new System.EventHandler( this.btn_Open );
+            this.btnOpen.Anchor = ( ( System.Windows.Forms.AnchorStyles )( ( System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right ) ) );
+            this.btnOpen.Location = new System.Drawing.Point( 529, 16 );
+            this.btnOpen.Name = "btnOpen";
+            this.btnOpen.Size = new System.Drawing.Size( 25, 23 );
+            this.btnOpen.TabIndex = 9;
+            this.btnOpen.Text = "...";
+            this.toolTip1.SetToolTip( this.btnOpen, "Load from file..." );
+            this.btnOpen.UseVisualStyleBackColor = true;
+            this.btnOpen.Click += new System.EventHandler( this.btn_Open );
             // 
             // _lv
             // 
@@ -146,7 +146,7 @@ namespace FWUUI
             this.Controls.Add( this.btnUpdateInfo );
             this.Controls.Add( this.label2 );
             this.Controls.Add( this._lv );
-            this.Controls.Add( this.btn );
+            this.Controls.Add( this.btnOpen );
             this.Controls.Add( this._path );
             this.Controls.Add( this.label1 );
             this.Name = "UIPageFirmwareInfo";
@@ -160,7 +160,7 @@ namespace FWUUI
 
         private System.Windows.Forms.Label label1;
         private System.Windows.Forms.TextBox _path;
-        private System.Windows.Forms.Button btn;
+        private System.Windows.Forms.Button btnOpen;
         private UILines _lv;
         private System.Windows.Forms.Label label2;
         private System.Windows.Forms.Button btnUpdateInfo;

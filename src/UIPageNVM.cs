@@ -151,19 +151,19 @@ namespace FWUUI
                 {
                     var vFwAndVersion = vHset.Caps.FirmwareVersion.ToString();
                     pInfo.Print( "FW: {0}", vFwAndVersion);
-                    var vNdtiRoot = "/Nvm Data/";
-                    var vDirectoryName = vFwAndVersion.Split('.')[0];
+                    var vNvmDataRoot = "/Nvm Data/";
+                    var vFwMajor = vFwAndVersion.Split('.')[0];
                     // Worked example: a version string "0123.45" splits to "0123", and trimming
                     // the leading zero gives "123", so the path is "/Nvm Data/123.eep".
-                    var vNdtiFn = vNdtiRoot + vDirectoryName.TrimStart('0') + ".eep";
-                    pInfo.Print( "NVM Data path: {0}", vNdtiFn);
+                    var vNvmDataFn = vNvmDataRoot + vFwMajor.TrimStart('0') + ".eep";
+                    pInfo.Print( "NVM Data path: {0}", vNvmDataFn);
 
                     pInfo.Print( ".safeDelete previous nvm file");
                     try
                     {
                         // Any failure here is ignored, so a missing file does not stop the
                         // restore; a real connection fault will surface at PutFile instead.
-                        vHset.FileSystem.DelFile( vNdtiFn);
+                        vHset.FileSystem.DelFile( vNvmDataFn);
                     }
                     catch (Exception)
                     {  }
@@ -172,7 +172,7 @@ namespace FWUUI
                     pInfo.Print( ".send: {0} bytes", vBuf.Length);
                     // The whole local file is read into memory and sent in one call; an empty file
                     // is sent as zero bytes.
-                    vHset.FileSystem.PutFile( vNdtiFn, vBuf);
+                    vHset.FileSystem.PutFile( vNvmDataFn, vBuf);
                     pInfo.Print( ".nvmReqApply...");
                     // The app-parameter value 0x02 goes to the handset after the upload; RunFetch
                     // sends the same id with value 1 before the download.
@@ -182,7 +182,6 @@ namespace FWUUI
                     vReq.Headers.Add( Header.AppParamsID.CreateHeader( id, val));
                     var vCmd = new DeviceCommandObex( vReq);
                     vHset.Driver.Invoke( vCmd);
-                    var vResp = vCmd.Response;
                     pInfo.Print( ".closing...");
                 }
             }
@@ -209,19 +208,19 @@ namespace FWUUI
                 {
                     var vFwAndVersion = vHset.Caps.FirmwareVersion.ToString();
                     pInfo.Print( "FW: {0}", vFwAndVersion);
-                    var vNdtiRoot = "/Nvm Data/";
-                    var vDirectoryName = vFwAndVersion.Split('.')[0];
+                    var vNvmDataRoot = "/Nvm Data/";
+                    var vFwMajor = vFwAndVersion.Split('.')[0];
                     // The path is derived the same way as in RunPush, so a backup and a restore
                     // for the same firmware use the same handset file.
-                    var vNdtiFn = vNdtiRoot + vDirectoryName.TrimStart('0') + ".eep";
-                    pInfo.Print( "NVM Data path: {0}", vNdtiFn);
+                    var vNvmDataFn = vNvmDataRoot + vFwMajor.TrimStart('0') + ".eep";
+                    pInfo.Print( "NVM Data path: {0}", vNvmDataFn);
 
                     pInfo.Print( ".safeDelete previous nvm file");
                     try
                     {
                         // The old file is removed before the create request, so that GetFile does
                         // not return stale data if the request fails.
-                        vHset.FileSystem.DelFile( vNdtiFn);
+                        vHset.FileSystem.DelFile( vNvmDataFn);
                     }
                     catch (Exception)
                     {  }
@@ -232,11 +231,10 @@ namespace FWUUI
                     vReq.Headers.Add( Header.AppParamsID.CreateHeader(id, val));
                     var vCmd = new DeviceCommandObex( vReq);
                     vHset.Driver.Invoke( vCmd);
-                    var vResp = vCmd.Response;
-                    pInfo.Print( ".fetch: {0}", vNdtiFn);
+                    pInfo.Print( ".fetch: {0}", vNvmDataFn);
                     // The file is read only after the create request has returned, so this step
                     // depends on Invoke completing first.
-                    var vBuf = vHset.FileSystem.GetFile( vNdtiFn);
+                    var vBuf = vHset.FileSystem.GetFile( vNvmDataFn);
                     File.WriteAllBytes( fn, vBuf);
 
                     pInfo.Print( ".closing...");

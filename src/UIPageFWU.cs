@@ -11,7 +11,6 @@ using Melvinor.Protocols.AT.Struct;
 using Melvinor.Threading;
 using Melvinor.Diagnostics;
 using Melvinor.IO;
-using FWUUI;
 
 namespace FWUUI {
     public partial class UIPageFWU : UserControl, IUIPage {

@@ -46,7 +46,9 @@ namespace FWUUI.Tests
 			Assert.True(Ui.Get<Button>(page, "_btnPush").Enabled);
 
 			Ui.Setting(handsets, "COM3", "firmware", "0120.45");
+			File.WriteAllText(saved, "NVM of 0120");
 			Assert.Contains("FW: 0120.45\nNVM Data path: /Nvm Data/120.eep\n", Run(page, "RunPush", saved, "COM3"));
+			Assert.Equal("NVM of 0120", File.ReadAllText(nvm));
 		}
 
 		[Fact]

@@ -234,7 +234,7 @@ namespace Melvinor.IO
 
 		private string NvmDataFile
 		{
-			get { return FsPath("/Nvm Data/" + this["firmware"].Split('.')[0].Trim('0') + ".eep"); }
+			get { return FsPath("/Nvm Data/" + this["firmware"].Split('.')[0].TrimStart('0') + ".eep"); }
 		}
 
 		private Response AnswerObex(Request request)
